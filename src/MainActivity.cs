@@ -164,7 +164,7 @@ namespace LanriRel
             webView = FindViewById<WebView>(Resource.Id.webview);
             webView.Settings.JavaScriptEnabled = true;
             webView.Settings.UserAgentString = "Mozilla/5.0 (Linux; Android 8.0.0;) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/80.0.3987.99 Mobile Safari/537.36";
-            webView.SetWebViewClient(new WebViewClient());
+            webView.SetWebViewClient(new WebClient(this));
 
             CustomWebChromeClient customWebChromeClient = new CustomWebChromeClient(this);
             webView.SetWebChromeClient(customWebChromeClient);
@@ -275,10 +275,10 @@ namespace LanriRel
 
 
             /// <summary>
-            /// OnCreate passes a MainActivity, so this overload sets WebViewActivity; the Context
-            /// overload sets only activity.
+            /// OnCreate passes a MainActivity, so this overload sets WebViewActivity, and activity
+            /// through the Context overload.
             /// </summary>
-            public CustomWebChromeClient(MainActivity activity)
+            public CustomWebChromeClient(MainActivity activity) : this((Context)activity)
             {
                 this.WebViewActivity = activity;
             }
