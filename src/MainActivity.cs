@@ -251,7 +251,7 @@ namespace LanriRel
                 ((FrameLayout)WebViewActivity.Window.DecorView).RemoveView(this.mCustomView);
                 this.mCustomView = null;
                 WebViewActivity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)mOriginalSystemUiVisibility;
-                WebViewActivity.Resources.Configuration.Orientation = this.mOriginalOrientation;
+                WebViewActivity.RequestedOrientation = (Android.Content.PM.ScreenOrientation)this.mOriginalOrientation;
                 this.mCustomViewCallback.OnCustomViewHidden();
                 this.mCustomViewCallback = null;
             }

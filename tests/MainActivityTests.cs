@@ -141,6 +141,7 @@ public class MainActivityTests
         var chrome = (MainActivity.CustomWebChromeClient)Web.WebChromeClient;
         var decor = (FrameLayout)activity.Window.DecorView;
         var before = decor.SystemUiVisibility = (StatusBarVisibility)SystemUiFlags.LayoutStable;
+        var orientation = activity.RequestedOrientation;
         Assert.Null(chrome.getDefaultVideoPoster());
 
         chrome.OnShowCustomView(new View(), page);
@@ -148,9 +149,11 @@ public class MainActivityTests
         Assert.True(((SystemUiFlags)decor.SystemUiVisibility).HasFlag(SystemUiFlags.Fullscreen | SystemUiFlags.ImmersiveSticky));
         Assert.NotNull(chrome.getDefaultVideoPoster());
 
+        activity.RequestedOrientation = (Android.Content.PM.ScreenOrientation)1;
         chrome.OnShowCustomView(new View(), page);
         Assert.Equal(0, decor.ChildCount);
         Assert.Equal(before, decor.SystemUiVisibility);
+        Assert.Equal(orientation, activity.RequestedOrientation);
         Assert.Equal(1, page.LeftFullScreen);
         Assert.Null(chrome.getDefaultVideoPoster());
     }

@@ -88,12 +88,10 @@ namespace Android.Content.Res
 
     public class Configuration
     {
-        public Orientation Orientation { get; set; }
     }
 
     public class Resources
     {
-        public Configuration Configuration { get; } = new Configuration();
     }
 
     public class AssetManager
