@@ -12,7 +12,6 @@ using Android.Widget;
 using Java.Interop;
 using Java.Lang;
 using System.Threading;
-using Android.App;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 
