@@ -230,7 +230,7 @@ namespace LanriRel
             private View mCustomView;
             private ICustomViewCallback mCustomViewCallback;
             protected FrameLayout mFullscreenContainer;
-            private Android.Content.Res.Orientation mOriginalOrientation;
+            private Android.Content.PM.ScreenOrientation mOriginalOrientation;
             private StatusBarVisibility mOriginalSystemUiVisibility;
             Context activity;
             public CustomWebChromeClient(Context activiy)
@@ -249,8 +249,8 @@ namespace LanriRel
             {
                 ((FrameLayout)WebViewActivity.Window.DecorView).RemoveView(this.mCustomView);
                 this.mCustomView = null;
-                WebViewActivity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)mOriginalSystemUiVisibility;
-                WebViewActivity.RequestedOrientation = (Android.Content.PM.ScreenOrientation)this.mOriginalOrientation;
+                WebViewActivity.Window.DecorView.SystemUiVisibility = mOriginalSystemUiVisibility;
+                WebViewActivity.RequestedOrientation = this.mOriginalOrientation;
                 this.mCustomViewCallback.OnCustomViewHidden();
                 this.mCustomViewCallback = null;
             }
@@ -265,8 +265,8 @@ namespace LanriRel
                     return;
                 }
                 this.mCustomView = paramView;
-                this.mOriginalSystemUiVisibility = (StatusBarVisibility)WebViewActivity.Window.DecorView.SystemUiVisibility;
-                this.mOriginalOrientation = (Android.Content.Res.Orientation)WebViewActivity.RequestedOrientation;
+                this.mOriginalSystemUiVisibility = WebViewActivity.Window.DecorView.SystemUiVisibility;
+                this.mOriginalOrientation = WebViewActivity.RequestedOrientation;
                 this.mCustomViewCallback = paramCustomViewCallback;
                 ((FrameLayout)WebViewActivity.Window.DecorView).AddView(this.mCustomView, new FrameLayout.LayoutParams(-1, -1));
                 WebViewActivity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)(SystemUiFlags.LayoutStable | SystemUiFlags.LayoutFullscreen | SystemUiFlags.LayoutHideNavigation | SystemUiFlags.Fullscreen | SystemUiFlags.ImmersiveSticky);

@@ -84,8 +84,6 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-    public enum Orientation { }
-
     public class Configuration
     {
     }
