@@ -141,7 +141,6 @@ namespace LanriRel
             // block this utterance; StopSpeaking afterwards cancels only the newest speech.
             SpeechTokenSource = new CancellationTokenSource();
             Speaking = true;
-            var settings = new SpeechOptions();
             // IsSpeaking reads this task rather than Speaking, because Speaking is set back to
             // false as soon as SpeakAsync returns, not when speech ends.
             SpeakTASK = TextToSpeech.SpeakAsync(Message, SpeechTokenSource.Token);
@@ -190,7 +189,6 @@ namespace LanriRel
             if (savedInstanceState == null)
             {
                 loadWebsite();
-                var Assets = this.Assets;
             }
 
         }

@@ -91,10 +91,6 @@ namespace Android.Content.Res
     public class Resources
     {
     }
-
-    public class AssetManager
-    {
-    }
 }
 
 namespace Android.Graphics

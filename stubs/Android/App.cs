@@ -29,7 +29,6 @@ namespace Android.App
         private readonly Dictionary<int, View> views = new Dictionary<int, View>();
 
         public Window Window { get; } = new Window();
-        public AssetManager Assets { get; } = new AssetManager();
         public ScreenOrientation RequestedOrientation { get; set; }
         public (Intent Intent, int RequestCode) StartedForResult { get; private set; }
 

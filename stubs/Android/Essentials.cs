@@ -18,10 +18,6 @@ namespace Xamarin.Essentials
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
     }
 
-    public class SpeechOptions
-    {
-    }
-
     public static class TextToSpeech
     {
         public static Task SpeakAsync(string text, CancellationToken cancelToken = default)
