@@ -241,7 +241,7 @@ namespace LanriRel
                 {
                     return null;
                 }
-                return BitmapFactory.DecodeResource(activity.Resources, 2130837573);
+                return BitmapFactory.DecodeResource(activity.Resources, Resource.Drawable.video_poster);
             }
             public override void OnHideCustomView()
             {
@@ -266,7 +266,7 @@ namespace LanriRel
                 this.mOriginalSystemUiVisibility = WebViewActivity.Window.DecorView.SystemUiVisibility;
                 this.mOriginalOrientation = WebViewActivity.RequestedOrientation;
                 this.mCustomViewCallback = paramCustomViewCallback;
-                ((FrameLayout)WebViewActivity.Window.DecorView).AddView(this.mCustomView, new FrameLayout.LayoutParams(-1, -1));
+                ((FrameLayout)WebViewActivity.Window.DecorView).AddView(this.mCustomView, new FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
                 WebViewActivity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)(SystemUiFlags.LayoutStable | SystemUiFlags.LayoutFullscreen | SystemUiFlags.LayoutHideNavigation | SystemUiFlags.Fullscreen | SystemUiFlags.ImmersiveSticky);
             }
 

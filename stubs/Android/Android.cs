@@ -128,6 +128,14 @@ namespace Android.Views
         public StatusBarVisibility SystemUiVisibility { get; set; }
     }
 
+    public class ViewGroup : View
+    {
+        public class LayoutParams
+        {
+            public const int MatchParent = -1;
+        }
+    }
+
     public class Window
     {
         public View DecorView { get; } = new Android.Widget.FrameLayout();
